@@ -195,9 +195,9 @@ namespace WeChatPicDecoder
             }
             byte[] bufferBefore = null;
             byte[] bufferAfter = null;
-            // Mirrors the source tree under the program folder by swapping the chosen root prefix,
-            // so txb_path.Text must be the exact prefix of dirPath.
-            string desDirPath = dirPath.Replace(txb_path.Text, AppDomain.CurrentDomain.BaseDirectory + "/wxPIC/");
+            // Mirrors the source tree under the program folder by swapping the chosen root prefix;
+            // both paths go through GetFullPath so that they compare in one form of separator.
+            string desDirPath = Path.GetFullPath(dirPath).Replace(Path.GetFullPath(txb_path.Text), AppDomain.CurrentDomain.BaseDirectory + "/wxPIC/");
             if (!Directory.Exists(desDirPath))
             {
                 Directory.CreateDirectory(desDirPath);
@@ -225,9 +225,9 @@ namespace WeChatPicDecoder
                     }
                     else
                     {
-                        // Unscrambled files are copied unchanged and always named .jpg, even when
-                        // the header is PNG.
-                        File.WriteAllBytes(desDirPath + "/" + new FileInfo(item).Name.Replace(".dat", ".jpg"), bufferBefore);
+                        // Unscrambled files are copied unchanged, named by the header they start with.
+                        fileHeadInfo = ImageFileHeads.Find(head => head.CheckBytes[0] == bufferBefore[0] && head.CheckBytes[1] == bufferBefore[1]);
+                        File.WriteAllBytes(desDirPath + "/" + new FileInfo(item).Name.Replace(".dat", fileHeadInfo.Suffix), bufferBefore);
                     }
                     
 
