@@ -281,21 +281,21 @@ namespace WeChatPicDecoder
             runLogs = "";
             total = 0;
 
-            //禁止按钮
-            btn_StartDecode.Enabled = false;
-            btn_changeFolder.Enabled = false;
-            txb_path.Enabled = false;
-
             //调用线程处理
             if (Directory.Exists(txb_path.Text))
             {
+                //禁止按钮
+                btn_StartDecode.Enabled = false;
+                btn_changeFolder.Enabled = false;
+                txb_path.Enabled = false;
+
                 // The lambda reads txb_path.Text when the thread starts; the text box is already
                 // disabled so it cannot change.
                 new Thread(() => { threadDecode(txb_path.Text); }).Start();
             }
             else
             {
-                // On a bad path the controls stay disabled.
+                // On a bad path the controls stay usable, so that the path can be corrected.
                 MessageBox.Show("文件夹错误");
             }
         }
