@@ -42,16 +42,26 @@ namespace WeChatPicDecoder
         private long total = 0;
         //微信图片目录
         private string wechatPath = "";
+        //本次处理的目录，开始时从路径框取得，供处理线程使用
+        private string decodePath = "";
         /// <summary>
-        /// Builds the form and lets the worker thread started by the start button update controls
-        /// directly.
+        /// Builds the form; the worker thread started by the start button updates controls through
+        /// UpdateUI.
         /// </summary>
         public WeChatPicDecoder()
         {
             InitializeComponent();
+        }
 
-            //跨线程调用控件的设置
-            Control.CheckForIllegalCrossThreadCalls = false;
+        /// <summary>
+        /// 在界面线程上更新控件；窗口关闭后不再更新，处理继续
+        /// </summary>
+        private void UpdateUI(Action action)
+        {
+            if (IsHandleCreated)
+            {
+                Invoke(action);
+            }
         }
 
         /// <summary>
@@ -94,9 +104,12 @@ namespace WeChatPicDecoder
             WriteLogs(runLogs, "logs");
 
             //恢复按钮可用
-            btn_StartDecode.Enabled = true;
-            btn_changeFolder.Enabled = true;
-            txb_path.Enabled = true;
+            UpdateUI(() =>
+            {
+                btn_StartDecode.Enabled = true;
+                btn_changeFolder.Enabled = true;
+                txb_path.Enabled = true;
+            });
         }
         /// <summary>
         /// 递归读取文件夹
@@ -197,7 +210,7 @@ namespace WeChatPicDecoder
             byte[] bufferAfter = null;
             // Mirrors the source tree under the program folder by swapping the chosen root prefix;
             // both paths go through GetFullPath so that they compare in one form of separator.
-            string desDirPath = Path.GetFullPath(dirPath).Replace(Path.GetFullPath(txb_path.Text), AppDomain.CurrentDomain.BaseDirectory + "/wxPIC/");
+            string desDirPath = Path.GetFullPath(dirPath).Replace(Path.GetFullPath(decodePath), AppDomain.CurrentDomain.BaseDirectory + "/wxPIC/");
             if (!Directory.Exists(desDirPath))
             {
                 Directory.CreateDirectory(desDirPath);
@@ -208,7 +221,7 @@ namespace WeChatPicDecoder
                 try
                 {
                     // 读文件
-                    lab_dealing.Text = "正在处理：" + (item.Length > 36 ? item.Substring(item.Length - 36) : item);
+                    UpdateUI(() => lab_dealing.Text = "正在处理：" + (item.Length > 36 ? item.Substring(item.Length - 36) : item));
                     bufferBefore = File.ReadAllBytes(item);
                     if (isEncryption(bufferBefore))
                     {
@@ -242,7 +255,7 @@ namespace WeChatPicDecoder
 
             }
             // total counts across every folder of the run, not just this one.
-            lab_dealing.Text = "所有文件已处理完成，共处理" + total.ToString() + "个文件";
+            UpdateUI(() => lab_dealing.Text = "所有文件已处理完成，共处理" + total.ToString() + "个文件");
         }
 
         /// <summary>
@@ -289,9 +302,9 @@ namespace WeChatPicDecoder
                 btn_changeFolder.Enabled = false;
                 txb_path.Enabled = false;
 
-                // The lambda reads txb_path.Text when the thread starts; the text box is already
-                // disabled so it cannot change.
-                new Thread(() => { threadDecode(txb_path.Text); }).Start();
+                // The path is read here, on the UI thread; the text box is disabled so it cannot change.
+                decodePath = txb_path.Text;
+                new Thread(() => { threadDecode(decodePath); }).Start();
             }
             else
             {
