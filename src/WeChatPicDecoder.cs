@@ -116,18 +116,25 @@ namespace WeChatPicDecoder
         /// </summary>
         public void GetAllFiles(string path)
         {   //传入需要遍历的路径
-            // Depth-first: files in this folder are decoded before any subfolder, and a folder
-            // that cannot be listed throws out of the whole walk.
+            // Depth-first: files in this folder are decoded before any subfolder; a folder that
+            // cannot be listed or written is logged and skipped with its subfolders.
             DirectoryInfo m_dir = new DirectoryInfo(path);
             //转换需要遍历的路径为DirectoryInfo类型
-            DEFile(path);
-            DirectoryInfo[] dir = m_dir.GetDirectories();
-            //获得传入路径中的子文件夹
-            foreach (DirectoryInfo d in dir)
+            try
             {
-                //访问每一个子文件夹
-                GetAllFiles(d.FullName);
-                //递归循环子文件夹
+                DEFile(path);
+                DirectoryInfo[] dir = m_dir.GetDirectories();
+                //获得传入路径中的子文件夹
+                foreach (DirectoryInfo d in dir)
+                {
+                    //访问每一个子文件夹
+                    GetAllFiles(d.FullName);
+                    //递归循环子文件夹
+                }
+            }
+            catch (Exception e)
+            {
+                runLogs += string.Format("【{0}】文件夹处理异常,{1}", path, e.Message) + Environment.NewLine;
             }
         }
 
