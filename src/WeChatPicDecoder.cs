@@ -374,7 +374,6 @@ namespace WeChatPicDecoder
                 this.txb_path.Text = wechatPath;
                 DirectoryInfo m_dir = new DirectoryInfo(wechatPath);
                 DirectoryInfo[] dirs = m_dir.GetDirectories();
-                List<string> UserPathList = new List<string>();
                 foreach (DirectoryInfo dir in dirs)
                 {
                     // Only folders with a FileStorage\Image subfolder are listed as accounts.
